@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class scr_LifeLogic : MonoBehaviour
+{
+    public void setHide()
+    {
+        this.gameObject.SetActive(false);
+    }
+}
