@@ -82,6 +82,7 @@ public class scr_LevelController : MonoBehaviour
 
     public void ProgressUp()
     {
+        GetComponent<scr_MetaGame>().GiveCoins(RewardCount);
         ProgressLvL++;
         PlayerPrefs.SetInt("ProgressLvL", ProgressLvL);
         LevelNumber++;

@@ -20,4 +20,16 @@ public class scr_MusicController : MonoBehaviour
         }
             
     }
+
+    public void SwitchSound()
+    {
+        if (PlayerPrefs.GetString("SoundOn") == "true")
+        {
+            PlayerPrefs.SetString("SoundOn", "false");
+        }
+        else
+        {
+            PlayerPrefs.SetString("SoundOn", "true");
+        }
+    }
 }

@@ -128,8 +128,8 @@ public class scr_PlayerLogic : MonoBehaviour
         if (other.tag == "Life" && isJump == false)
         {
             other.gameObject.GetComponent<scr_LifeLogic>().setHide();
-            SpawnFollower(Life);
             Life++;
+            SpawnFollower(Life);
         }
 
         if (other.tag == "SpeedChanger")

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class scr_ColliderDestroy : MonoBehaviour
+{
+    public void Destroy()
+    {
+        Destroy(gameObject);
+    }
+}
