@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-// The host's part: reads the player's commands from standard input, one a line, and prints the game's state after each.
+// The host: plays the player's commands, one a line, and prints the state after each.
 Scene scene = new Scene();
 scene.Run(1);
 Console.WriteLine(Status());
@@ -27,7 +27,6 @@ for (string line; (line = Console.ReadLine()) != null;)
         Console.WriteLine("start, drag N, run N, next, restart, revive [0], reset, skin N, sound");
         continue;
     }
-    // The button's call lands in a frame, as in Unity.
     press();
     scene.Run(1);
     Console.WriteLine(Status());

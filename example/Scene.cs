@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The scene that Unity would load, placeholders with the game's scripts wired; and the host's frames and drags.
+// The scene Unity would load: placeholders wired to the game's scripts; and the host's frames and drags.
 public class Scene
 {
     public GameObject Player, CameraRoot, Camera, LevelController;
@@ -118,7 +118,7 @@ public class Scene
         return Skin;
     }
 
-    // A tube with its background and items along it, at the top of the tube; the finish is a ring round it.
+    // A tube with items along its top; the finish is a ring round it.
     GameObject LevelPrefab(params (string tag, float x)[] Items)
     {
         GameObject Level = Make("Level", Prefabs);
@@ -159,7 +159,7 @@ public class Scene
         }
     }
 
-    // The player's drag across the screen: press, move by the pixels, let go; a frame each.
+    // The player's drag: press, move by the pixels, let go; a frame each.
     public void Drag(int pixels)
     {
         Input.mouseButton = true;

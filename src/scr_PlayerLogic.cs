@@ -291,6 +291,8 @@ public class scr_PlayerLogic : MonoBehaviour
 
         RotationX = 0;
         transform.SetPositionAndRotation(new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
+        LastJumpPos = new Vector3(0, 0, 0);
+        LastJumpRot = 0;
         MeshRotate = 0;
         Mesh.transform.localEulerAngles = new Vector3(0, 90 + MeshRotate, 0);
         CameraRoot.GetComponent<scr_CameraFollow>().isFollow = true;

@@ -19,6 +19,11 @@ public class scr_UI_SkinSelecter : MonoBehaviour
 
     public void SelectSkin(int Number)
     {
+        if (Number < 0 || Number >= Skins.Length)
+        {
+            return;
+        }
+
         scr_MetaGame MetaGameScript = MetaGame.GetComponent<scr_MetaGame>();
         if (MetaGameScript.SkinButtons_Owned[Number] == false)
         {

@@ -229,8 +229,12 @@ public class GameTests
         Assert.InRange(X, 49, 51);
         Level.Restart();
         Assert.DoesNotContain("interstitial", Output.ToString());
-        IronSource.ClosedEarly = true;
+        Scene.Run(50);
         Level.StartLevel();
+        RunTo(State.Restart);
+        Level.Revive();
+        Assert.Equal(0f, X);
+        IronSource.ClosedEarly = true;
         RunTo(State.Restart);
         Level.Revive();
         Assert.Equal((State.Restart, 0), (Level.LevelState, Player.Life));
@@ -258,6 +262,8 @@ public class GameTests
         NewGame();
         Assert.Equal("10", Scene.MetaGame.CoinsText.GetComponent<UnityEngine.UI.Text>().text);
         Scene.SkinSelecter.SelectSkin(1);
+        Scene.SkinSelecter.SelectSkin(2);
+        Scene.SkinSelecter.SelectSkin(-1);
         Assert.Equal((10, "Skin0"), (Scene.MetaGame.coins, Skin.BodyMaterial.name));
         Scene.MetaGame.GiveCoins(20);
         Scene.SkinSelecter.SelectSkin(1);
